@@ -85,6 +85,13 @@ public class EnemyShip : Ship {
         }
     }
 
+    // An enemy that leaves play without OnDeath (the run ended) takes its bar with it.
+    void OnDisable() {
+        if (healthBar) {
+            SetHealthbarActive(false);
+        }
+    }
+
     private void SetHealthbarActive(bool active) {
         // Hides the grandparent of the slider, so the bar must stay two levels below its panel.
         healthBar.transform.parent.parent.gameObject.SetActive(active);

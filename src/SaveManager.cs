@@ -44,6 +44,7 @@ public class SaveManager : MonoBehaviour
 	private string deadzoneSaveName = "deadzone";
 
 	bool keepControls = true;
+	bool loading;
 
 	void Awake()
 	{
@@ -66,6 +67,12 @@ public class SaveManager : MonoBehaviour
 	[ContextMenu( "Save" )]
 	public void Save()
 	{
+		// Load's replayed upgrades would otherwise write ships not yet loaded over their saves.
+		if( loading )
+		{
+			return;
+		}
+
 		print( "Save" );
 
 		SaveKeyConfig();
@@ -119,6 +126,7 @@ public class SaveManager : MonoBehaviour
 		SetKeyConfig( keyIDs );
 		KeyConfiguration.instance.UpdateKeyUI();
 
+		loading = true;
 		for( int i = 0; i < GameManager.instance.playerShips.Count; i++ )
 		{
 			// Saved level minus one is the number of upgrades to replay from level 1, e.g. saved 4
@@ -143,6 +151,7 @@ public class SaveManager : MonoBehaviour
 			// here keeps the loaded status in memory.
 			GameManager.instance.playerShips[i].ownerStatus = savedStatus;
 		}
+		loading = false;
 	}
 
 	[ContextMenu( "Clear" )]

@@ -1,0 +1,5 @@
+public enum OwnerStatus {
+    NotOwned,
+    Owned,
+    Equipped
+}

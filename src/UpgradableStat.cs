@@ -1,0 +1,7 @@
+public enum UpgradableStat {
+    Armor,
+    Damage,
+    Speed,
+    FireRate,
+    Price
+}
