@@ -7,10 +7,13 @@ public class JobTests {
         return Host.objects.FindAll(o => o.activeInHierarchy && o.name == name).Count;
     }
 
-    /// <summary>From a fresh start to the upgrade screen, where the run has been saved.</summary>
-    static void FirstRunEnded() {
+    /// <summary>A new run, flown level with the first enemy that doesn't move up and down.</summary>
+    static EnemyShip LevelWithADrone() {
         Play.Start();
-        Play.Run("click GUI MainToNewGame", "frames 1", "key Escape", "frames 1", "release Escape");
+        Play.Run("click GUI MainToNewGame");
+        EnemyShip drone = Play.WaitForEnemy(e => !e.verticalMove);
+        Play.FlyTo(drone.transform.position.y);
+        return drone;
     }
 
     [Fact]
@@ -19,7 +22,7 @@ public class JobTests {
         string screen = Play.Run("show");
         Assert.Contains("panel MainPanel", screen);
         Assert.Contains("button Continue: off", screen);
-        FirstRunEnded();
+        Play.FirstRunEnded();
         Play.Start(keepSave: true);
         Assert.DoesNotContain("button Continue: off", Play.Run("show"));
     }
@@ -28,7 +31,7 @@ public class JobTests {
     public void NewGame_StartsARunAndAsksFirstWhenASaveExists() {
         Play.Start();
         Assert.Contains("ship Arrow(Clone) at (0.0, 0.0, 0.0) health 10/10", Play.Run("click GUI MainToNewGame", "frames 1", "show"));
-        FirstRunEnded();
+        Play.FirstRunEnded();
         Play.Start(keepSave: true);
         string screen = Play.Run("click GUI MainToNewGame", "show");
         Assert.Contains("panel NewGameConfirmPanel", screen);
@@ -71,10 +74,7 @@ public class JobTests {
 
     [Fact]
     public void Fire_BulletsFlyHitLeaveAHitEffectAndDamage() {
-        Play.Start();
-        Play.Run("click GUI MainToNewGame");
-        EnemyShip drone = Play.WaitForEnemy(e => !e.verticalMove);
-        Play.FlyTo(drone.transform.position.y);
+        EnemyShip drone = LevelWithADrone();
         Play.Run("key Space", "frames 2");
         Assert.Contains(Host.objects, o => o.activeInHierarchy && o.layer == LayerMask.NameToLayer("BulletPlayer"));
         for (int frame = 0; frame < 60 && drone.curHealth == drone.maxHealth; frame++) {
@@ -107,10 +107,7 @@ public class JobTests {
 
     [Fact]
     public void Kills_ExplodePayAndDropACoinThatPaysWhenFlownInto() {
-        Play.Start();
-        Play.Run("click GUI MainToNewGame");
-        EnemyShip drone = Play.WaitForEnemy(e => !e.verticalMove);
-        Play.FlyTo(drone.transform.position.y);
+        EnemyShip drone = LevelWithADrone();
         Play.Run("key Space");
         for (int frame = 0; frame < 300 && drone.curHealth > 0; frame++) {
             Host.Frame();
@@ -126,10 +123,7 @@ public class JobTests {
 
     [Fact]
     public void Damage_ShowsOnTheHealthBarAndDeathEndsTheRunAndSaves() {
-        Play.Start();
-        Play.Run("click GUI MainToNewGame");
-        EnemyShip drone = Play.WaitForEnemy(e => !e.verticalMove);
-        Play.FlyTo(drone.transform.position.y);
+        EnemyShip drone = LevelWithADrone();
         for (int frame = 0; frame < 300 && Play.Ship.curHealth == 10; frame++) {
             Host.Frame();
         }
@@ -144,7 +138,7 @@ public class JobTests {
 
     [Fact]
     public void Escape_StartsARunFromTheUpgradeScreenAndEndsOneDuringIt() {
-        FirstRunEnded();
+        Play.FirstRunEnded();
         string screen = Play.Run("show");
         Assert.Contains("panel UpgradePanel", screen);
         Assert.DoesNotContain("ship Arrow", screen);
@@ -169,7 +163,7 @@ public class JobTests {
 
     [Fact]
     public void Shop_BuysEquipsAndUpgradesWithTheCashThereIs() {
-        FirstRunEnded();
+        Play.FirstRunEnded();
         ScoreManager.instance.ChangePlayerCashScore(0, 200);
         Assert.Contains("text BuyText: Buy $150", Play.Run("click GUI NextPrevShipView true", "show"));
         Assert.Contains("text BuyText: Equip", Play.Run("click Shop BuyOrEquip", "show"));
@@ -236,7 +230,7 @@ public class JobTests {
 
     [Fact]
     public void ResetGame_ClearsTheSaveAndBindingsAndTheHowToShowsAtTheNextStart() {
-        FirstRunEnded();
+        Play.FirstRunEnded();
         Play.Run("click GUI UpgradeToMain", "click GUI MainToSettings", "click GUI SettingsToKeyConfig",
             "click UpKey PromptForKey", "frames 1", "key I", "frames 1", "release I", "click GUI KeyConfigToSettings");
         string screen = Play.Run("click GUI ResetGame", "click GUI FromSettings", "show");

@@ -17,6 +17,12 @@ static class Play {
         GameScene.Build(touch);
     }
 
+    /// <summary>From a fresh start to the upgrade screen, where the run has been saved.</summary>
+    public static void FirstRunEnded() {
+        Start();
+        Run("click GUI MainToNewGame", "frames 1", "key Escape", "frames 1", "release Escape");
+    }
+
     public static string Run(params string[] commands) {
         string output = "";
         foreach (string command in commands) {

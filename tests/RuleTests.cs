@@ -6,8 +6,7 @@ using Xunit;
 public class RuleTests {
     /// <summary>A second ship bought on the upgrade screen, equipped and flown in the next run.</summary>
     static void FlyShip(int shipId) {
-        Play.Start();
-        Play.Run("click GUI MainToNewGame", "frames 1", "key Escape", "frames 1", "release Escape");
+        Play.FirstRunEnded();
         ScoreManager.instance.ChangePlayerCashScore(0, 300);
         Play.Run("click Shop FocusOnShipId " + shipId, "click Shop BuyOrEquip", "click Shop BuyOrEquip", "key Escape", "frames 1", "release Escape");
     }
@@ -46,8 +45,7 @@ public class RuleTests {
 
     [Fact]
     public void Upgrades_RaiseThePriceByLevelAndStopEachStatAtItsCap() {
-        Play.Start();
-        Play.Run("click GUI MainToNewGame", "frames 1", "key Escape", "frames 1", "release Escape");
+        Play.FirstRunEnded();
         ScoreManager.instance.ChangePlayerCashScore(0, 1000000);
         PlayerShip ship = Play.Ship;
         Play.Run("click Shop Upgrade");

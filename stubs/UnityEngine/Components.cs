@@ -33,14 +33,9 @@ namespace UnityEngine {
     public static class Physics2D {
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) {
-            if (ignore) {
-                ignored.Add((layer1, layer2));
-                ignored.Add((layer2, layer1));
-            } else {
-                ignored.Remove((layer1, layer2));
-                ignored.Remove((layer2, layer1));
-            }
+        public static void IgnoreLayerCollision(int layer1, int layer2) {
+            ignored.Add((layer1, layer2));
+            ignored.Add((layer2, layer1));
         }
 
         internal static bool Ignored(int layer1, int layer2) => ignored.Contains((layer1, layer2));
