@@ -20,6 +20,8 @@ public class ShopManager : MonoBehaviour {
     public Button upgradeButton;
     public Text upgradeButtonText;
 
+    private PlayerShip FocusedShip => GameManager.instance.playerShips[currentShipId];
+
     void Awake() {
         instance = this;
     }
@@ -40,7 +42,7 @@ public class ShopManager : MonoBehaviour {
     }
 
     public void UpdateFocused() {
-        PlayerShip ship = GameManager.instance.playerShips[currentShipId];
+        PlayerShip ship = FocusedShip;
         int cash = ScoreManager.instance.cash;
         shipNameText.text = ship.shipName;
         shipDescText.text = ship.shipDesc;
@@ -69,7 +71,7 @@ public class ShopManager : MonoBehaviour {
     /// Buys the focused ship when it isn't owned and the cash covers it, else equips it.
     /// </summary>
     public void BuyOrEquip() {
-        PlayerShip ship = GameManager.instance.playerShips[currentShipId];
+        PlayerShip ship = FocusedShip;
         if (ship.ownerStatus == OwnerStatus.NotOwned) {
             if (ScoreManager.instance.cash < ship.price) {
                 return;
@@ -86,7 +88,7 @@ public class ShopManager : MonoBehaviour {
     }
 
     public void Upgrade() {
-        PlayerShip ship = GameManager.instance.playerShips[currentShipId];
+        PlayerShip ship = FocusedShip;
         if (ship.upgradeLvl >= ship.maxUpgradeLvl || ScoreManager.instance.cash < ship.upgradePrice) {
             return;
         }
