@@ -218,10 +218,9 @@ public static class GameScene {
         ship.maxHealth = health;
         ship.horizontalSpeed = ship.verticalSpeed = speed;
         ship.fireRate = fireRate;
-        // At the last level speed has gained 7.2 and the fire delay lost 0.15.
+        // At the last level speed has gained 7.2; the fire delay loses a tenth a level.
         ship.speedRate = 0.2f;
         ship.damageRate = 0.5f;
-        ship.firerateRate = 0.01f;
         ship.explosionType = PoolType.ExplosionLarge;
         return ship;
     }

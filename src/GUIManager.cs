@@ -103,6 +103,10 @@ public class GUIManager : MonoBehaviour {
     }
 
     public void SetTouchControlsPosition(Vector3 cur) {
+        // The base sits marginInPixels in from the bottom-left corner, and the shoot button the
+        // same distance in from the bottom-right.
+        joystickBaseImage.position = new Vector2(instance.marginInPixels, instance.marginInPixels);
+        shootButtonImage.position = new Vector2(Screen.width - instance.marginInPixels, instance.marginInPixels);
         // The handle is clamped to a circle of radius joystickRange around the base. Squared
         // lengths are compared to skip a square root. Example: with range 80, a drag of 100 px
         // right puts the handle 80 px right.
@@ -113,10 +117,6 @@ public class GUIManager : MonoBehaviour {
         cur = dist < rBase ? cur : (Vector3)(origin + (cur - origin).normalized * joystickRange);
 
         joystickHandleImage.position = cur;
-        // The base sits marginInPixels in from the bottom-left corner, and the shoot button the
-        // same distance in from the bottom-right.
-        joystickBaseImage.position = new Vector2(instance.marginInPixels, instance.marginInPixels);
-        shootButtonImage.position = new Vector2(Screen.width - instance.marginInPixels, instance.marginInPixels);
     }
 
     public Vector3 GetOriginJoystickPosition() {
@@ -422,8 +422,6 @@ public class GUIManager : MonoBehaviour {
         touchSettingsTexts[0].text = string.Format("UI screen margin - {0:%#0}", margin);
         settingSliders[2].value = margin;
 
-        // Needs an equipped ship.
-        GameManager.instance.currentPlayerShip.InitializeTouchPositions();
         // These anchors match the corners that SetTouchControlsPosition measures from.
         Utils.SetAnchors(joystickBaseImage, 0, 0, 0, 0);
         Utils.SetAnchors(joystickHandleImage, 0, 0, 0, 0);
@@ -432,6 +430,8 @@ public class GUIManager : MonoBehaviour {
         // to within joystickRange of the base.
         marginInPixels = Screen.height * anchorScreenMargin;
         SetTouchControlsPosition(Vector3.zero);
+        // Needs an equipped ship. Read after the base has moved.
+        GameManager.instance.currentPlayerShip.InitializeTouchPositions();
     }
 
     public void SetJoystickDeadzone(float deadzone) {

@@ -155,11 +155,11 @@ public class PlayerShip : Ship
 		{
 			foreach( Touch touch in Input.touches )
 			{
-				if( touch.position.y < Screen.currentResolution.height * uiTouchRect )
+				if( touch.position.y < Screen.height * uiTouchRect )
 				{
-					if( touch.position.y < Screen.currentResolution.height * uiTouchRect )
+					if( touch.position.y < Screen.height * uiTouchRect )
 					{
-						if( touch.position.x < Screen.currentResolution.width * moveTouchRect )
+						if( touch.position.x < Screen.width * moveTouchRect )
 						{
 							if( touch.phase == TouchPhase.Began )
 							{
@@ -264,7 +264,7 @@ public class PlayerShip : Ship
 
 			if( CanUpgradeStat( UpgradableStat.FireRate ) )
 			{
-				// Fire rate is a delay, so it is lowered; e.g. 0.9 at level 3 takes 2.7 off.
+				// Fire rate is a delay, so it is lowered; e.g. rate 0.9 takes a tenth of it off.
 				fireRate -= GetUpgradeValue( UpgradableStat.FireRate );
 			}
 
@@ -278,8 +278,8 @@ public class PlayerShip : Ship
 	}
 
 	/// <summary>
-	/// The step grows linearly with level: armor rate 1.2 at level 3 gives 3.6. Capped stats give
-	/// 0.
+	/// The step grows linearly with level: armor rate 1.2 at level 3 gives 3.6. The fire delay
+	/// instead loses (1 - rate) of itself, so it stays above zero. Capped stats give 0.
 	/// </summary>
 	public float GetUpgradeValue( UpgradableStat stat ) //Should get the value of the upgrade, not the incremented stat (armor 1+1=2)
 	{
@@ -308,7 +308,7 @@ public class PlayerShip : Ship
 			case UpgradableStat.FireRate:
 				if( CanUpgradeStat( stat ) )
 				{
-					result = firerateRate * upgradeLvl;
+					result = fireRate * ( 1 - firerateRate );
 				}
 				break;
 			case UpgradableStat.Price:

@@ -32,6 +32,10 @@ public class RuleTests {
         Assert.Equal(0, Play.Ship.transform.position.x);
         Play.Run($"touch Moved {origin} {origin + 100}", "frames 30");
         Assert.Equal(2.5, Play.Ship.transform.position.y, 2);
+        Play.Run("click GUI PlayingToPause", "click GUI SetScreenMargin 0.3", "click GUI PauseToPlaying");
+        origin = GUIManager.instance.marginInPixels;
+        Play.Run($"touch Moved {origin + 10} {origin}", "frames 30");
+        Assert.Equal(0, Play.Ship.transform.position.x);
     }
 
     [Fact]
@@ -56,7 +60,7 @@ public class RuleTests {
             Play.Run("click Shop Upgrade");
         }
         Assert.Equal(ship.maxUpgradeLvl, ship.upgradeLvl);
-        Assert.Equal(0.25 - 0.01 * 15, ship.fireRate, 3);
+        Assert.Equal(0.14, ship.fireRate, 3);
         Assert.Equal(5 + 0.2 * 36, ship.horizontalSpeed, 3);
         Assert.Contains("text UpgradeText: Max level", Play.Run("show"));
     }

@@ -41,15 +41,9 @@ namespace UnityEngine {
         public static Vector3 mousePosition => Host.mousePosition;
     }
 
-    public struct Resolution {
-        public int width;
-        public int height;
-    }
-
     public static class Screen {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static Resolution currentResolution => new Resolution { width = width, height = height };
     }
 
     public class Camera : Behaviour {
