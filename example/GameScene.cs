@@ -218,7 +218,7 @@ public static class GameScene {
         ship.maxHealth = health;
         ship.horizontalSpeed = ship.verticalSpeed = speed;
         ship.fireRate = fireRate;
-        // At the last level speed has gained 7.2; the fire delay loses a tenth a level.
+        // At the last level speed has gained 7.2.
         ship.speedRate = 0.2f;
         ship.damageRate = 0.5f;
         ship.explosionType = PoolType.ExplosionLarge;
