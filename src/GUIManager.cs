@@ -71,8 +71,7 @@ public class GUIManager : MonoBehaviour {
         
         healthBarFillImage = healthBarSlider.fillRect.GetComponent<Image>();
 
-        bool quitButtonBool = true;
-        quitButton.SetActive(quitButtonBool);
+        quitButton.SetActive(true);
 
         UpdateContinueButton();
 
@@ -105,16 +104,16 @@ public class GUIManager : MonoBehaviour {
     public void SetTouchControlsPosition(Vector3 cur) {
         // The base sits marginInPixels in from the bottom-left corner, and the shoot button the
         // same distance in from the bottom-right.
-        joystickBaseImage.position = new Vector2(instance.marginInPixels, instance.marginInPixels);
-        shootButtonImage.position = new Vector2(Screen.width - instance.marginInPixels, instance.marginInPixels);
+        joystickBaseImage.position = new Vector2(marginInPixels, marginInPixels);
+        shootButtonImage.position = new Vector2(Screen.width - marginInPixels, marginInPixels);
         // The handle is clamped to a circle of radius joystickRange around the base. Squared
         // lengths are compared to skip a square root. Example: with range 80, a drag of 100 px
         // right puts the handle 80 px right.
         Vector3 origin = GetOriginJoystickPosition();
-        float dist = (cur - origin).sqrMagnitude;
-        float rBase = joystickRange * joystickRange;
+        float sqrDist = (cur - origin).sqrMagnitude;
+        float sqrRange = joystickRange * joystickRange;
 
-        cur = dist < rBase ? cur : (Vector3)(origin + (cur - origin).normalized * joystickRange);
+        cur = sqrDist < sqrRange ? cur : origin + (cur - origin).normalized * joystickRange;
 
         joystickHandleImage.position = cur;
     }
@@ -391,7 +390,7 @@ public class GUIManager : MonoBehaviour {
         for (int i = 0; i < qualityButtons.Length; i++) {
             // Only the active level's button is disabled. id must be a valid QualitySettings
             // level.
-            qualityButtons[i].interactable = i != id ? true : false;
+            qualityButtons[i].interactable = i != id;
         }
 
         QualitySettings.SetQualityLevel(id);

@@ -40,7 +40,7 @@ public class GameManager : MonoBehaviour {
             StartCoroutine(enemy.DestructEnemy(false));
         }
 
-        foreach (var pickup in instance.allPickups) {
+        foreach (var pickup in allPickups) {
             pickup.SetActive(false);
         }
         // The list is replaced only after every pickup has been deactivated.

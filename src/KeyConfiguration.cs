@@ -71,8 +71,7 @@ public class KeyConfiguration : MonoBehaviour {
     public void UpdateKeyUI() {
         for (int i = 0; i < prompts.Length; i++) {
             if (prompts[i]) {
-                string key = string.Empty;
-                key = Utils.KeyToString(InputManager.input.GetKeyCode((Keys)i));
+                string key = Utils.KeyToString(InputManager.input.GetKeyCode((Keys)i));
                 prompts[i].buttonText.text = key;
             }
         }
