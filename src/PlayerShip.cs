@@ -105,7 +105,7 @@ public class PlayerShip : Ship
 				{
 					fire = true;
 				}
-				else if( InputManager.input.GetKey( Keys.Fire ) && !semiAuto )
+				else if( !semiAuto )
 				{
 					fire = true;
 				}
@@ -122,29 +122,29 @@ public class PlayerShip : Ship
 			}
 			else
 			{
-				float someHorizontal = 0;
+				float inputHorizontal = 0;
 				if( InputManager.input.GetKey( Keys.Left ) )
 				{
-					someHorizontal = -1;
+					inputHorizontal = -1;
 				}
 				if( InputManager.input.GetKey( Keys.Right ) )
 				{
 					// Right is checked after left, so holding both gives right; likewise down
 					// beats up.
-					someHorizontal = 1;
+					inputHorizontal = 1;
 				}
 
-				float someVertical = 0;
+				float inputVertical = 0;
 				if( InputManager.input.GetKey( Keys.Up ) )
 				{
-					someVertical = 1;
+					inputVertical = 1;
 				}
 				if( InputManager.input.GetKey( Keys.Down ) )
 				{
-					someVertical = -1;
+					inputVertical = -1;
 				}
 
-				SetMovement( someHorizontal, someVertical );
+				SetMovement( inputHorizontal, inputVertical );
 			}
 		}
 
@@ -157,38 +157,35 @@ public class PlayerShip : Ship
 			{
 				if( touch.position.y < Screen.height * uiTouchRect )
 				{
-					if( touch.position.y < Screen.height * uiTouchRect )
+					if( touch.position.x < Screen.width * moveTouchRect )
 					{
-						if( touch.position.x < Screen.width * moveTouchRect )
+						if( touch.phase == TouchPhase.Began )
 						{
-							if( touch.phase == TouchPhase.Began )
-							{
-							}
-							else if( touch.phase == TouchPhase.Moved )
-							{
-								curTouch = touch.position;
+						}
+						else if( touch.phase == TouchPhase.Moved )
+						{
+							curTouch = touch.position;
 
-								float temp_dx = curTouch.x - touchOrigin.x;
-								float temp_dy = curTouch.y - touchOrigin.y;
+							float dx = curTouch.x - touchOrigin.x;
+							float dy = curTouch.y - touchOrigin.y;
 
-								delta = new Vector2( temp_dx, temp_dy ).normalized;
+							delta = new Vector2( dx, dy ).normalized;
 
-								// Below the deadzone the ship stops, so small drifts of the thumb
-								// do not move it.
-								if( Vector2.Distance( curTouch, touchOrigin ) > GUIManager.instance.joystickDeadzone )
-								{
-									SetMovement( delta.x, delta.y );
-								}
-								else
-								{
-									SetMovement( 0, 0 );
-								}
-							}
-							else if( touch.phase == TouchPhase.Ended )
+							// Below the deadzone the ship stops, so small drifts of the thumb
+							// do not move it.
+							if( Vector2.Distance( curTouch, touchOrigin ) > GUIManager.instance.joystickDeadzone )
 							{
-								curTouch = touchOrigin;
-								delta = Vector2.zero;
+								SetMovement( delta.x, delta.y );
 							}
+							else
+							{
+								SetMovement( 0, 0 );
+							}
+						}
+						else if( touch.phase == TouchPhase.Ended )
+						{
+							curTouch = touchOrigin;
+							delta = Vector2.zero;
 						}
 					}
 				}
@@ -207,11 +204,11 @@ public class PlayerShip : Ship
 
 
 		//clamp so player doesnt clip off screen
-		Vector3 Temp = transform.position;
+		Vector3 clampedPos = transform.position;
 		// Keeps the ship at least shipSize inside the screen edges on both axes.
-		Temp.x = Mathf.Clamp( Temp.x, ScreenManager.instance.bottomLeft.x + shipSize, ScreenManager.instance.topRight.x - shipSize );
-		Temp.y = Mathf.Clamp( Temp.y, ScreenManager.instance.bottomLeft.y + shipSize, ScreenManager.instance.topRight.y - shipSize );
-		transform.position = Temp;
+		clampedPos.x = Mathf.Clamp( clampedPos.x, ScreenManager.instance.bottomLeft.x + shipSize, ScreenManager.instance.topRight.x - shipSize );
+		clampedPos.y = Mathf.Clamp( clampedPos.y, ScreenManager.instance.bottomLeft.y + shipSize, ScreenManager.instance.topRight.y - shipSize );
+		transform.position = clampedPos;
 
 	}
 
