@@ -50,7 +50,7 @@ public class EnemyShip : Ship {
                 }
             }
         } else {
-            if (!verticalMove && verticalDir != 0) {
+            if (verticalDir != 0) {
                 verticalDir = 0;
             }
         }
@@ -77,8 +77,8 @@ public class EnemyShip : Ship {
             SetHealthbarActive(false);
         }
 
-        // The clip index is explosionType minus 6, so types below 6 would give a negative index.
-        yield return StartCoroutine(Utils.PlayAudioWait(explosionSource, AudioManager.instance.explosionsClips[(int)explosionType - 6], 0.8f, 0.2f));
+        // The clip index counts from ExplosionSmall, so types before it would give a negative index.
+        yield return StartCoroutine(Utils.PlayAudioWait(explosionSource, AudioManager.instance.explosionsClips[explosionType - PoolType.ExplosionSmall], 0.8f, 0.2f));
 
         if (isBoss) {
             Spawner.instance.StartSpawning();

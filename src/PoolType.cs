@@ -1,6 +1,6 @@
 /// <summary>
-/// What PoolManager pools, one pooler each in this order. Explosions start at 6, since EnemyShip
-/// takes its clip from AudioManager.explosionsClips at explosionType - 6.
+/// What PoolManager pools, one pooler each in this order. EnemyShip takes its explosion clip from
+/// AudioManager.explosionsClips at explosionType - ExplosionSmall.
 /// </summary>
 public enum PoolType {
     Bullet,
