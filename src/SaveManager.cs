@@ -137,8 +137,8 @@ public class SaveManager : MonoBehaviour
 			GameManager.instance.playerShips[i].ResetToBaseValues();
 			GameManager.instance.playerShips[i].UpgradeShip( curLvl );
 
-			// Without a save the first ship gets status 2 and the others 0.
-			int defaultStatus = i == 0 ? 2 : 0;
+			// Without a save the first ship is Equipped and the others NotOwned.
+			int defaultStatus = i == 0 ? ( int )OwnerStatus.Equipped : ( int )OwnerStatus.NotOwned;
 
 			var savedStatus = ( OwnerStatus )GetSave( shipStateSaveName + i, defaultStatus );
 			if( savedStatus == OwnerStatus.Equipped )
@@ -245,8 +245,7 @@ public class SaveManager : MonoBehaviour
 
 	public void SetSave( string key, int value )
 	{
-		string save = value.ToString();
-		PlayerPrefs.SetString( key, save );
+		PlayerPrefs.SetString( key, value.ToString() );
 	}
 
 	public int GetSave( string key, int defaultValue )
@@ -256,9 +255,8 @@ public class SaveManager : MonoBehaviour
 		{
 			string save = PlayerPrefs.GetString( key );
 
-			int result = 0;
 			// A missing or unparsable value falls back to the default.
-			if( int.TryParse( save, out result ) )
+			if( int.TryParse( save, out int result ) )
 			{
 				res = result;
 			}
@@ -309,8 +307,7 @@ public class SaveManager : MonoBehaviour
 
 	public void SaveMusicSetting()
 	{
-		float musicVol = 0;
-		if( GUIManager.instance.masterMixer.GetFloat( "MusicVolume", out musicVol ) )
+		if( GUIManager.instance.masterMixer.GetFloat( "MusicVolume", out float musicVol ) )
 		{
 			SaveSetting( musicVolumeSaveName, musicVol );
 		}
@@ -318,8 +315,7 @@ public class SaveManager : MonoBehaviour
 
 	public void SaveSfxSetting()
 	{
-		float sfxVol = 0;
-		if( GUIManager.instance.masterMixer.GetFloat( "SfxVolume", out sfxVol ) )
+		if( GUIManager.instance.masterMixer.GetFloat( "SfxVolume", out float sfxVol ) )
 		{
 			SaveSetting( sfxVolumeSaveName, sfxVol );
 		}
